@@ -4,7 +4,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using PluginWrapper.Logic;
-using TorraLix;
+using ErrorLogger = TorraLix.ErrorLogger;
 using PluginLibrary;
 
 namespace PluginWrapper

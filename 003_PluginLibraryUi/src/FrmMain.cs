@@ -1175,58 +1175,7 @@ namespace PluginLibrary.Ui
 
         private void mnuMapAndCallIntegrationUserGuide_Click(object sender, EventArgs e)
         {
-            try
-            {
-                // Chooses online or local help. A failed, timed-out (5 s) or throwing ping falls
-                // back to the help file next to the program.
-                bool connect = false;
-                Ping updatePing = new Ping();
-                PingReply updatePingReply = null;
-
-                try
-                {
-                    updatePingReply = updatePing.Send("www.plugin-vendor.example", 5000);
-                }
-                catch { }
-
-                if (updatePingReply != null && updatePingReply.Status == IPStatus.Success)
-                {
-                    connect = true;
-                }
-
-                string helpPath = "";
-                if (connect)
-                {
-                    helpPath = "http://www.plugin-vendor.example/Help/MapAndCallIntegration/Default.aspx";
-                }
-                else
-                {
-                    helpPath = string.Format("file:///{0}Help\\Default.htm", AppDomain.CurrentDomain.BaseDirectory);
-                    helpPath = helpPath.Replace(" ", "%20");
-                }
-                try
-                {
-                    // If starting the default browser fails, Internet Explorer is tried with the
-                    // same path. If that fails too, it is only logged.
-                    System.Diagnostics.Process.Start(UiCommunMethods.GetDefaultBrowserPath(), helpPath);
-                }
-                catch (Exception error)
-                {
-                    Log.Add("#", error);
-                    try
-                    {
-                        System.Diagnostics.Process.Start("iexplore", helpPath);
-                    }
-                    catch (Exception error1)
-                    {
-                        Log.Add("#", error1);
-                    }
-                }
-            }
-            catch (Exception error)
-            {
-                Log.Add("#", error);
-            }
+            new QbEventHandler().Help();
         }
 
         private void mnuHAboutMapAndCallIntegration_Click(object sender, EventArgs e)
@@ -1648,7 +1597,7 @@ namespace PluginLibrary.Ui
                 if (cboVendorsView.SelectedIndex == 2)
                 {
                     ColumnHeader colTotalBalance = lvwVendors.Columns.Add("Total Balance", 64);
-                    colTotalBalance.Tag = EnColumnType.Numeric;
+                    colTotalBalance.Tag = EnColumnType.Number;
                 }
 
                 foreach (IVendorRet vendor in qb.Lists.Values)

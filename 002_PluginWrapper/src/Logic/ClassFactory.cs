@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using TorraLix;
+using ErrorLogger = TorraLix.ErrorLogger;
 using PluginLibrary;
 
 namespace PluginWrapper.Logic
