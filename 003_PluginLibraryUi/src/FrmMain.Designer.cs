@@ -391,6 +391,7 @@ namespace PluginLibrary.Ui
             this.clearMapToolStripMenuItem.Name = "clearMapToolStripMenuItem";
             this.clearMapToolStripMenuItem.Size = new System.Drawing.Size(141, 22);
             this.clearMapToolStripMenuItem.Text = "Clear Map";
+            this.clearMapToolStripMenuItem.Click += new System.EventHandler(this.mnuARefreshMap_Click);
             // 
             // mnuMSeparator00
             // 

@@ -348,6 +348,10 @@ namespace PluginLibrary.Ui
                             case 1:
                                 mnuAStartConferenceWith.Enabled = false;
                                 mnuMStartConferenceWith.Enabled = false;
+                                mnuACall.Text = mnuMCall.Text = "&Call";
+                                mnuACall.Enabled = mnuMCall.Enabled = false;
+                                mnuAEmail.Text = mnuMEmail.Text = "&Email";
+                                mnuAEmail.Enabled = mnuMEmail.Enabled = false;
                                 ICustomerRet customer = lvwCustomers.SelectedItems[0].Tag as ICustomerRet;
                                 if (customer != null)
                                 {
@@ -418,6 +422,10 @@ namespace PluginLibrary.Ui
                             case 1:
                                 mnuAStartConferenceWith.Enabled = false;
                                 mnuMStartConferenceWith.Enabled = false;
+                                mnuACall.Text = mnuMCall.Text = "&Call";
+                                mnuACall.Enabled = mnuMCall.Enabled = false;
+                                mnuAEmail.Text = mnuMEmail.Text = "&Email";
+                                mnuAEmail.Enabled = mnuMEmail.Enabled = false;
                                 IVendorRet vendor = lvwVendors.SelectedItems[0].Tag as IVendorRet;
                                 if (vendor != null)
                                 {
@@ -485,6 +493,10 @@ namespace PluginLibrary.Ui
                             case 1:
                                 mnuAStartConferenceWith.Enabled = false;
                                 mnuMStartConferenceWith.Enabled = false;
+                                mnuACall.Text = mnuMCall.Text = "&Call";
+                                mnuACall.Enabled = mnuMCall.Enabled = false;
+                                mnuAEmail.Text = mnuMEmail.Text = "&Email";
+                                mnuAEmail.Enabled = mnuMEmail.Enabled = false;
                                 IEmployeeRet employee = lvwEmployees.SelectedItems[0].Tag as IEmployeeRet;
                                 if (employee != null)
                                 {
