@@ -132,27 +132,27 @@ namespace PluginLibrary
 
         public void Call(string number)
         {
-            try
-            {
-                Process.Start(string.Format("skype:{0}", number));
-            }
-            catch (Exception error)
-            {
-                Log.Add("#", error);
-                MessageBox.Show("In order to execute calls, you need to install Skype 4.1 or higher.", AppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
+            QbEventHandler.HandOn(string.Format("skype:{0}", number), "In order to execute calls, you need to install Skype 4.1 or higher.");
         }
 
         public void Email(string address)
         {
+            QbEventHandler.HandOn(string.Format("mailto:{0}", address), "In order to send emails, you need to install Outlook Express or Microsoft Office Outlook.");
+        }
+
+        /// <summary>
+        /// Hands the URI on to the program registered for it, and shows notice when none starts.
+        /// </summary>
+        private static void HandOn(string uri, string notice)
+        {
             try
             {
-                Process.Start(string.Format("mailto:{0}", address));
+                Process.Start(uri);
             }
             catch (Exception error)
             {
                 Log.Add("#", error);
-                MessageBox.Show("In order to send emails, you need to install Outlook Express or Microsoft Office Outlook.", AppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(notice, AppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
 

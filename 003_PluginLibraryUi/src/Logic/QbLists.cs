@@ -84,9 +84,17 @@ namespace PluginLibrary.Logic
                     this.lists = new ListDictionary();
                 }
 
-                // Reading QueryRq appends the query when no filter was set on it.
-                object detail = this.QueryRq != null ? this.Send() : null;
-                if (detail is QbListRetList)
+                if (this.listQueryReq.RequestList.Count == 0)
+                {
+                    this.listQueryRq = (QbListQuery)this.listQueryMethodInfo.Invoke(this.listQueryReq, null);
+                }
+
+                IMsgSetResponse qbResponse = QbCommunication.DoRequests(this.listQueryReq);
+                Log.AddQb("#", this.listQueryReq, qbResponse);
+
+                IResponse response = qbResponse.ResponseList.GetAt(0);
+                object detail = response.Detail;
+                if (response.StatusCode == 0 && detail is QbListRetList)
                 {
                     for (int i = 0; i < (int)this.listRetListCountMethodInfo.Invoke(detail, null); i++)
                     {
@@ -111,17 +119,6 @@ namespace PluginLibrary.Logic
             }
 
             return true;
-        }
-
-        /// <summary>
-        /// Sends the query and returns the detail of a successful response.
-        /// </summary>
-        private object Send()
-        {
-            IMsgSetResponse qbResponse = QbCommunication.DoRequests(this.listQueryReq);
-            Log.AddQb("#", this.listQueryReq, qbResponse);
-            IResponse response = qbResponse.ResponseList.GetAt(0);
-            return response.StatusCode == 0 ? response.Detail : null;
         }
     }
 }
