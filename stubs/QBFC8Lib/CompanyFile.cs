@@ -171,7 +171,7 @@ namespace QBFC8Lib
                 return null;
             }
             string kind = name.Replace("AddRq", "");
-            if (company.Elements(kind).Any(subscription => Value(subscription, "SubscriberID") == Value(request, "SubscriberID")))
+            if (FindSubscription(company, kind, Value(request, "SubscriberID")) != null)
             {
                 throw new StatusException(2, string.Format("The subscriber {0} is already subscribed.", Value(request, "SubscriberID")));
             }
@@ -217,8 +217,9 @@ namespace QBFC8Lib
 
         private static XElement Field(XElement company, string kind, XElement request)
         {
-            return company.Elements(kind).FirstOrDefault(field =>
-                Value(field, "OwnerID") == Value(request, "OwnerID") && Value(field, "DataExtName") == Value(request, "DataExtName"));
+            string ownerId = Value(request, "OwnerID");
+            string name = Value(request, "DataExtName");
+            return company.Elements(kind).FirstOrDefault(field => Value(field, "OwnerID") == ownerId && Value(field, "DataExtName") == name);
         }
 
         private static XElement Txn(XElement company, string kind, string txnId)
@@ -233,12 +234,17 @@ namespace QBFC8Lib
 
         private static XElement Subscription(XElement company, string kind, XElement request)
         {
-            XElement subscription = company.Elements(kind).FirstOrDefault(entity => Value(entity, "SubscriberID") == Value(request, "SubscriberID"));
+            XElement subscription = FindSubscription(company, kind, Value(request, "SubscriberID"));
             if (subscription == null)
             {
                 throw new StatusException(1, string.Format("There is no {0} for the subscriber {1}.", kind, Value(request, "SubscriberID")));
             }
             return subscription;
+        }
+
+        private static XElement FindSubscription(XElement company, string kind, string subscriberId)
+        {
+            return company.Elements(kind).FirstOrDefault(subscription => Value(subscription, "SubscriberID") == subscriberId);
         }
 
         private static XElement Ret(string type, XElement entity)
