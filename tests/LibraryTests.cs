@@ -148,6 +148,16 @@ namespace Tests
                 Assert.Equal("blue", readBack["color"]);
                 Assert.Equal("", readBack["size"]);
                 Assert.Equal(0, new QbCompanySettings("{other}").Count);
+
+                string companyFile = Environment.GetEnvironmentVariable("QB_COMPANY_FILE");
+                XElement company = XElement.Load(companyFile);
+                company.Add(new XElement("DataExt", new XElement("OwnerID", "{stored}"), new XElement("DataExtName", "Mode"), new XElement("DataExtValue", "'dark'")));
+                company.Save(companyFile);
+                QbCompanySettings stored = new QbCompanySettings("{stored}");
+                Assert.True(stored.Contains("Mode"));
+                Assert.Equal("dark", stored["mode"]);
+                stored["Mode"] = "light";
+                Assert.Equal("light", new QbCompanySettings("{stored}")["MODE"]);
             });
         }
 
@@ -239,8 +249,11 @@ namespace Tests
             Assert.NotEqual("Map and Call", encrypted);
             Assert.Equal("Map and Call", new Cryptographer(key, iv).Decrypt(encrypted));
 
+            Assert.Equal("Café à Zürich", new Cryptographer(key, iv).Decrypt(new Cryptographer(key, iv).Encrypt("Café à Zürich")));
+
             string encryptedWithPassword = Cryptographer.Encrypt("Map and Call", "Secret");
             Assert.Equal("Map and Call", Cryptographer.Decrypt(encryptedWithPassword, "Secret"));
+            Assert.Equal("Café à Zürich", Cryptographer.Decrypt(Cryptographer.Encrypt("Café à Zürich", "Secret"), "Secret"));
             Assert.Throws<ArgumentNullException>(() => Cryptographer.Encrypt("Map and Call", " "));
 
             Assert.Equal("CE1473CF80C6B3FDA8E3DFC006ADC315", Cryptographer.MD5Hash("abc"));

@@ -219,7 +219,8 @@ namespace QBFC8Lib
         {
             string ownerId = Value(request, "OwnerID");
             string name = Value(request, "DataExtName");
-            return company.Elements(kind).FirstOrDefault(field => Value(field, "OwnerID") == ownerId && Value(field, "DataExtName") == name);
+            return company.Elements(kind).FirstOrDefault(field => Value(field, "OwnerID") == ownerId
+                && string.Equals(Value(field, "DataExtName"), name, StringComparison.OrdinalIgnoreCase));
         }
 
         private static XElement Txn(XElement company, string kind, string txnId)

@@ -39,7 +39,7 @@ namespace TorraLix.Cryptograpy
                 throw new ArgumentNullException("input");
             }
 
-            byte[] inputBytes = new ASCIIEncoding().GetBytes(input);
+            byte[] inputBytes = new UTF8Encoding().GetBytes(input);
             MemoryStream ms = new MemoryStream();
             CryptoStream cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write);
             cs.Write(inputBytes, 0, inputBytes.Length);
@@ -63,8 +63,13 @@ namespace TorraLix.Cryptograpy
             byte[] outputBytes = new byte[inputBytes.Length];
             MemoryStream ms = new MemoryStream(inputBytes);
             CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
-            cs.Read(outputBytes, 0, outputBytes.Length);
-            string outputString = new ASCIIEncoding().GetString(outputBytes);
+            int outputLength = 0;
+            int readLength;
+            while ((readLength = cs.Read(outputBytes, outputLength, outputBytes.Length - outputLength)) > 0)
+            {
+                outputLength += readLength;
+            }
+            string outputString = new UTF8Encoding().GetString(outputBytes, 0, outputLength);
             return outputString.Trim('\0');
         }
 
@@ -86,7 +91,7 @@ namespace TorraLix.Cryptograpy
             ICryptoTransform encryptor = rijn.CreateEncryptor(passwordBytes.GetBytes(32), passwordBytes.GetBytes(16));
 
             // encrypt the data
-            byte[] inputBytes = new ASCIIEncoding().GetBytes(input);
+            byte[] inputBytes = new UTF8Encoding().GetBytes(input);
             MemoryStream ms = new MemoryStream();
             CryptoStream cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write);
             cs.Write(inputBytes, 0, inputBytes.Length);
@@ -117,8 +122,13 @@ namespace TorraLix.Cryptograpy
             byte[] outputBytes = new byte[inputBytes.Length];
             MemoryStream ms = new MemoryStream(inputBytes);
             CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
-            cs.Read(outputBytes, 0, outputBytes.Length);
-            string outputString = new ASCIIEncoding().GetString(outputBytes);
+            int outputLength = 0;
+            int readLength;
+            while ((readLength = cs.Read(outputBytes, outputLength, outputBytes.Length - outputLength)) > 0)
+            {
+                outputLength += readLength;
+            }
+            string outputString = new UTF8Encoding().GetString(outputBytes, 0, outputLength);
             
             return outputString.Trim('\0');
         }

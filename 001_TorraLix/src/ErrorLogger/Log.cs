@@ -108,11 +108,13 @@ namespace TorraLix.ErrorLogger
                     // to Trace.
                     if (logFileName != "")
                     {
-                        StreamWriter streamWriter = new StreamWriter(logFileName, true);
-                        streamWriter.WriteLine(String.Format("{0} - {1}\n", eventId.ToString(), DateTime.Now.ToString()));
-                        streamWriter.WriteLine(string.Format("{0}\n\n", message));
-                        streamWriter.Flush();
-                        streamWriter.Close();
+                        using (StreamWriter streamWriter = new StreamWriter(logFileName, true))
+                        {
+                            streamWriter.WriteLine(String.Format("{0} - {1}\n", eventId.ToString(), DateTime.Now.ToString()));
+                            streamWriter.WriteLine(string.Format("{0}\n\n", message));
+                            streamWriter.Flush();
+                            streamWriter.Close();
+                        }
                     }
                 }
                 catch (Exception err)

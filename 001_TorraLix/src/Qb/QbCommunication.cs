@@ -103,6 +103,17 @@ namespace TorraLix.Qb
                             {
                                 Log.Add("#", ex);
 
+                                // A connection opened before BeginSession failed is closed here,
+                                // before a retry replaces the manager or Cancel leaves it.
+                                try
+                                {
+                                    qbSessionManager.CloseConnection();
+                                }
+                                catch (Exception closeEx)
+                                {
+                                    Log.Add("#", closeEx);
+                                }
+
                                 if (MessageBox.Show("Unable to initialize the QuickBooks session manager.\n\nTry again?", appName,
                                     MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand) == DialogResult.Cancel)
                                 {

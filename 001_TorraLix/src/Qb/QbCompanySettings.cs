@@ -39,7 +39,7 @@ namespace TorraLix.Qb
         {
             get
             {
-                return this.privateFields[privateFieldName.Trim().ToUpper()].ToString();
+                return (string)this.privateFields[privateFieldName.Trim().ToUpper()];
             }
             set
             {
@@ -87,9 +87,8 @@ namespace TorraLix.Qb
                     // last characters are stripped here. For example, 'abc' becomes abc.
                     privateFieldValue = privateFieldValue.Remove(0, 1);
                     privateFieldValue = privateFieldValue.Remove(privateFieldValue.Length - 1, 1);
-                    // Names are used exactly as returned, while the indexer looks them up in upper
-                    // case.
-                    this.privateFields.Add(dataExtRet.DataExtName.GetValue(),
+                    // Names are cached trimmed and in upper case, as the indexer looks them up.
+                    this.privateFields.Add(dataExtRet.DataExtName.GetValue().Trim().ToUpper(),
                             privateFieldValue);
                 }
             }

@@ -44,15 +44,16 @@ namespace TorraLix.Ui
         {
             try
             {
-                RegistryKey shellOpen = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command");
-
-                if (shellOpen != null)
+                using (RegistryKey shellOpen = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command"))
                 {
-                    return ((string)shellOpen.GetValue(null, null)).Split(new char[] { '"' })[1];
-                }
-                else
-                {
-                    return "iexplore";
+                    if (shellOpen != null)
+                    {
+                        return ((string)shellOpen.GetValue(null, null)).Split(new char[] { '"' })[1];
+                    }
+                    else
+                    {
+                        return "iexplore";
+                    }
                 }
             }
             catch (Exception ex)

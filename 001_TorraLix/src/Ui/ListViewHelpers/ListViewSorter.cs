@@ -62,15 +62,19 @@ namespace TorraLix.Ui.ListViewHelpers
                                 item1.SubItems[this.column].Text,
                                 item2.SubItems[this.column].Text);
                             break;
+                        // A cell that does not parse, such as an empty one, sorts as the smallest
+                        // value.
                         case EnColumnType.Number:
+                            double number1, number2;
                             compareResult = comparer.Compare(
-                                System.Double.Parse(item1.SubItems[this.column].Text),
-                                System.Double.Parse(item2.SubItems[this.column].Text));
+                                System.Double.TryParse(item1.SubItems[this.column].Text, out number1) ? number1 : System.Double.MinValue,
+                                System.Double.TryParse(item2.SubItems[this.column].Text, out number2) ? number2 : System.Double.MinValue);
                             break;
                         case EnColumnType.DateTime:
+                            System.DateTime date1, date2;
                             compareResult = comparer.Compare(
-                                System.DateTime.Parse(item1.SubItems[this.column].Text),
-                                System.DateTime.Parse(item2.SubItems[this.column].Text));
+                                System.DateTime.TryParse(item1.SubItems[this.column].Text, out date1) ? date1 : System.DateTime.MinValue,
+                                System.DateTime.TryParse(item2.SubItems[this.column].Text, out date2) ? date2 : System.DateTime.MinValue);
                             break;
                     }
 
