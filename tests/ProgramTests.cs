@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -120,6 +121,26 @@ namespace Tests
                     "In order to execute calls, you need to install Skype 4.1 or higher.",
                     "In order to send emails, you need to install Outlook Express or Microsoft Office Outlook."
                 }, dialogs.Texts);
+            }
+        }
+
+        [Fact]
+        public void TheEmbeddingSwitchStartsTheComServerInAnyCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                using (Logged logged = new Logged())
+                {
+                    // Registering the class object needs Windows COM, so here the attempt is logged.
+                    Assert.Equal(1, Run("-embedding"));
+                    Assert.Contains("ClassFactory.RegisterClassObject", logged.Text);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 

@@ -28,8 +28,8 @@ namespace PluginWrapper
         {
             public IntPtr hwnd;
             public uint message;
-            public int wParam;
-            public int lParam;
+            public IntPtr wParam;
+            public IntPtr lParam;
             public uint time;
             public POINT pt;
         }
@@ -64,9 +64,9 @@ namespace PluginWrapper
                 // nothing and returns 0.
                 if (args != null && args.Length == 1)
                 {
-                    // Matching is case-insensitive and ignores surrounding spaces, so "/r" and "
-                    // /R " both register.
-                    switch (args[0].Trim().ToUpper())
+                    // Matching is case-insensitive in any culture and ignores surrounding spaces,
+                    // so "/r" and " /R " both register.
+                    switch (args[0].Trim().ToUpperInvariant())
                     {
                         case "/R":
                             {
@@ -87,10 +87,16 @@ namespace PluginWrapper
                                     // whose LocalServer32 points at this executable, so COM can
                                     // start this process to create QbComServer.
                                     classesRoot = Registry.ClassesRoot.CreateSubKey(Marshal.GenerateProgIdForType(typeof(QbComServer)));
-                                    classesRoot.CreateSubKey("CLSID").SetValue(null, Marshal.GenerateGuidForType(typeof(QbComServer)).ToString("B"));
+                                    using (RegistryKey classesRootProgIdClsId = classesRoot.CreateSubKey("CLSID"))
+                                    {
+                                        classesRootProgIdClsId.SetValue(null, Marshal.GenerateGuidForType(typeof(QbComServer)).ToString("B"));
+                                    }
 
                                     classesRootClsId = Registry.ClassesRoot.CreateSubKey(string.Format("CLSID\\{0}", Marshal.GenerateGuidForType(typeof(QbComServer)).ToString("B")));
-                                    classesRootClsId.CreateSubKey("LocalServer32").SetValue(null, Application.ExecutablePath);
+                                    using (RegistryKey localServer32 = classesRootClsId.CreateSubKey("LocalServer32"))
+                                    {
+                                        localServer32.SetValue(null, Application.ExecutablePath);
+                                    }
                                 }
                                 catch (Exception exception)
                                 {
@@ -203,10 +209,16 @@ namespace PluginWrapper
                                     try
                                     {
                                         classesRoot = Registry.ClassesRoot.CreateSubKey(Marshal.GenerateProgIdForType(typeof(QbComServer)));
-                                        classesRoot.CreateSubKey("CLSID").SetValue(null, Marshal.GenerateGuidForType(typeof(QbComServer)).ToString("B"));
+                                        using (RegistryKey classesRootProgIdClsId = classesRoot.CreateSubKey("CLSID"))
+                                        {
+                                            classesRootProgIdClsId.SetValue(null, Marshal.GenerateGuidForType(typeof(QbComServer)).ToString("B"));
+                                        }
 
                                         classesRootClsId = Registry.ClassesRoot.CreateSubKey(string.Format("CLSID\\{0}", Marshal.GenerateGuidForType(typeof(QbComServer)).ToString("B")));
-                                        classesRootClsId.CreateSubKey("LocalServer32").SetValue(null, Application.ExecutablePath);
+                                        using (RegistryKey localServer32 = classesRootClsId.CreateSubKey("LocalServer32"))
+                                        {
+                                            localServer32.SetValue(null, Application.ExecutablePath);
+                                        }
                                     }
                                     catch (Exception exception)
                                     {
