@@ -1194,10 +1194,11 @@ namespace PluginLibrary.Ui
         {
             try
             {
-                // A new About dialog is created on each click and shown modally, owned by this
-                // form.
+                // A new About dialog is created on each click, shown modally, owned by this form,
+                // and disposed when it closes.
                 dlgAbout = new DlgAbout();
                 dlgAbout.ShowDialog(this);
+                dlgAbout.Dispose();
             }
             catch (Exception error)
             {
@@ -1216,7 +1217,7 @@ namespace PluginLibrary.Ui
             try
             {
                 bool mapExists = true;
-                while (mapExists)
+                while (true)
                 {
                     Ping updatePing = new Ping();
                     PingReply updatePingReply = null;
