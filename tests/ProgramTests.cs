@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -127,9 +126,7 @@ namespace Tests
         [Fact]
         public void TheEmbeddingSwitchStartsTheComServerInAnyCulture()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
-            try
+            Turkish.Run(() =>
             {
                 using (Logged logged = new Logged())
                 {
@@ -137,11 +134,7 @@ namespace Tests
                     Assert.Equal(1, Run("-embedding"));
                     Assert.Contains("ClassFactory.RegisterClassObject", logged.Text);
                 }
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]

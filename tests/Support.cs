@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -141,6 +142,26 @@ namespace Tests
                 ExceptionDispatchInfo.Capture(failure).Throw();
             }
             Assert.True(opened, "The main window did not open.");
+        }
+    }
+
+    /// <summary>
+    /// Runs action under the Turkish culture, where "i" upper-cases to a dotted capital I.
+    /// </summary>
+    internal static class Turkish
+    {
+        public static void Run(Action action)
+        {
+            CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 

@@ -98,6 +98,12 @@ namespace Tests
                 View(frmMain, "cboEmployeesView", 3);
                 Assert.Equal(4, Rows(employees).Length);
             });
+
+            Turkish.Run(() => Window.Open(frmMain =>
+            {
+                View(frmMain, "cboVendorsView", 1);
+                Assert.Equal(3, Rows(List(frmMain, "lvwVendors")).Length);
+            }));
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace PluginLibrary.Ui
                 if (sender is ComboBox)
                 {
                     ComboBox obj = sender as ComboBox;
-                    switch (obj.Name.Trim().ToUpper())
+                    switch (obj.Name.Trim().ToUpperInvariant())
                     {
                         case "CBOCUSTOMERSVIEW":
                             // In Custom Filter the list is always refilled with the trimmed
