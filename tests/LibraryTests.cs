@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The shared library (001_TorraLix), against the stand-in host.
+    /// The shared library (TorraLix), against the stand-in host.
     /// </summary>
     public class LibraryTests : IDisposable
     {
