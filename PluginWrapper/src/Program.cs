@@ -139,11 +139,11 @@ namespace PluginWrapper
 
                                 // The COM keys must exist before event registration so the event
                                 // source can activate the callback class.
-                                bool registered = false;
-                                new QbEventHandler().Register(ref registered);
-                                // The COM keys are removed and 1 returned when registered comes
-                                // back true; 0 is returned only when it stays false.
-                                if (registered)
+                                bool registrationFailed = false;
+                                new QbEventHandler().Register(ref registrationFailed);
+                                // The COM keys are removed and 1 returned when the registration
+                                // failed; 0 is returned only when it succeeded.
+                                if (registrationFailed)
                                 {
                                     try
                                     {
@@ -197,11 +197,11 @@ namespace PluginWrapper
                                 }
 
                                 // The COM keys are removed before event unregistration.
-                                bool unregistered = false;
-                                new QbEventHandler().Unregister(ref unregistered);
-                                // When unregistered comes back true, the COM keys are written back
+                                bool unregistrationFailed = false;
+                                new QbEventHandler().Unregister(ref unregistrationFailed);
+                                // When the unregistration failed, the COM keys are written back
                                 // and 1 is returned; a write failure here is only logged.
-                                if (unregistered)
+                                if (unregistrationFailed)
                                 {
                                     RegistryKey classesRoot = null;
                                     RegistryKey classesRootClsId = null;
@@ -275,7 +275,7 @@ namespace PluginWrapper
                                 // GetMessage returns false on WM_QUIT, which ClassFactory posts to
                                 // this thread once no objects or locks remain, ending the loop and
                                 // returning 0.
-                                while (GetMessage(out lpmsg, IntPtr.Zero, (uint)0, (uint)0))
+                                while (GetMessage(out lpmsg, IntPtr.Zero, 0, 0))
                                 {
                                     TranslateMessage(ref lpmsg);
                                     DispatchMessage(ref lpmsg);
