@@ -113,8 +113,8 @@ namespace PluginLibrary.Ui
             {
                 if (sender is ComboBox)
                 {
-                    ComboBox obj = sender as ComboBox;
-                    switch (obj.Name.Trim().ToUpperInvariant())
+                    ComboBox comboBox = sender as ComboBox;
+                    switch (comboBox.Name.Trim().ToUpperInvariant())
                     {
                         case "CBOCUSTOMERSVIEW":
                             // In Custom Filter the list is always refilled with the trimmed
@@ -705,9 +705,9 @@ namespace PluginLibrary.Ui
             {
                 if (sender is ToolStripMenuItem)
                 {
-                    ToolStripMenuItem obj = sender as ToolStripMenuItem;
-                    spltcMain.Panel1Collapsed = obj.Checked;
-                    obj.Checked = !obj.Checked;
+                    ToolStripMenuItem menuItem = sender as ToolStripMenuItem;
+                    spltcMain.Panel1Collapsed = menuItem.Checked;
+                    menuItem.Checked = !menuItem.Checked;
                 }
                 if (!spltcMain.Panel1Collapsed)
                 {
@@ -741,10 +741,10 @@ namespace PluginLibrary.Ui
         {
             try
             {
-                // Despite the name, this flag means "at least one member was appended". It gates
-                // the separator and the final Process.Start.
-                bool moreThenOne = false;
-                StringBuilder getMembers = new StringBuilder();
+                // Set once a member is appended. It gates the separator and the final
+                // Process.Start.
+                bool hasMembers = false;
+                StringBuilder members = new StringBuilder();
                 switch (tabQuickBooksLists.SelectedIndex)
                 {
                     case 0:
@@ -759,8 +759,8 @@ namespace PluginLibrary.Ui
                                 // without a launch and without a message.
                                 if (customer != null && customer.Phone != null)
                                 {
-                                    moreThenOne = true;
-                                    getMembers.Append(customer.Phone.GetValue().Trim());
+                                    hasMembers = true;
+                                    members.Append(customer.Phone.GetValue().Trim());
                                 }
                                 break;
                             default:
@@ -781,12 +781,12 @@ namespace PluginLibrary.Ui
                                                 MessageBox.Show(this, "No more than 9 members are allowed.", "Map and Call Integration", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                                 return;
                                             }
-                                            if (moreThenOne)
+                                            if (hasMembers)
                                             {
-                                                getMembers.Append(";");
+                                                members.Append(";");
                                             }
-                                            moreThenOne = true;
-                                            getMembers.Append(customerMember.Phone.GetValue().Trim());
+                                            hasMembers = true;
+                                            members.Append(customerMember.Phone.GetValue().Trim());
                                         }
                                     }
                                 }
@@ -804,8 +804,8 @@ namespace PluginLibrary.Ui
                                     IVendorRet vendor = lvwVendors.SelectedItems[0].Tag as IVendorRet;
                                     if (vendor != null && vendor.Phone != null)
                                     {
-                                        moreThenOne = true;
-                                        getMembers.Append(vendor.Phone.GetValue().Trim());
+                                        hasMembers = true;
+                                        members.Append(vendor.Phone.GetValue().Trim());
                                     }
                                     break;
                                 default:
@@ -822,12 +822,12 @@ namespace PluginLibrary.Ui
                                                     MessageBox.Show(this, "No more than 9 members are allowed.", "Map and Call Integration", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                                     return;
                                                 }
-                                                if (moreThenOne)
+                                                if (hasMembers)
                                                 {
-                                                    getMembers.Append(";");
+                                                    members.Append(";");
                                                 }
-                                                moreThenOne = true;
-                                                getMembers.Append(vendorMember.Phone.GetValue().Trim());
+                                                hasMembers = true;
+                                                members.Append(vendorMember.Phone.GetValue().Trim());
                                             }
                                         }
                                     }
@@ -846,8 +846,8 @@ namespace PluginLibrary.Ui
                                     IEmployeeRet employee = lvwEmployees.SelectedItems[0].Tag as IEmployeeRet;
                                     if (employee != null && employee.Phone != null)
                                     {
-                                        moreThenOne = true;
-                                        getMembers.Append(employee.Phone.GetValue().Trim());
+                                        hasMembers = true;
+                                        members.Append(employee.Phone.GetValue().Trim());
                                     }
                                     break;
                                 default:
@@ -864,12 +864,12 @@ namespace PluginLibrary.Ui
                                                     MessageBox.Show(this, "No more than 9 members are allowed.", "Map and Call Integration", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                                     return;
                                                 }
-                                                if (moreThenOne)
+                                                if (hasMembers)
                                                 {
-                                                    getMembers.Append(";");
+                                                    members.Append(";");
                                                 }
-                                                moreThenOne = true;
-                                                getMembers.Append(employeeMember.Phone.GetValue().Trim());
+                                                hasMembers = true;
+                                                members.Append(employeeMember.Phone.GetValue().Trim());
                                             }
                                         }
                                     }
@@ -878,14 +878,14 @@ namespace PluginLibrary.Ui
                         }
                         break;
                 }
-                if (moreThenOne)
+                if (hasMembers)
                 {
                     try
                     {
                         // Process.Start on a "skype:" URI goes to whatever handler is registered
                         // for that scheme. Any failure to start is reported as Skype not being
                         // installed.
-                        System.Diagnostics.Process.Start(string.Format("skype:{0}", getMembers.ToString()));
+                        System.Diagnostics.Process.Start(string.Format("skype:{0}", members.ToString()));
                     }
                     catch (Exception error)
                     {
@@ -912,12 +912,12 @@ namespace PluginLibrary.Ui
             dlg.Message = null;
             try
             {
-                StringBuilder getEmailAddresses = new StringBuilder();
-                // countList1 means at least one valid address was appended. emailAddressExists
-                // turns false if any selected row has no Email. invalidEmailAddressExists records
-                // any address that failed validation. The three flags together pick the prompt
-                // below.
-                bool countList1 = false;
+                StringBuilder emailAddresses = new StringBuilder();
+                // hasEmailAddresses means at least one valid address was appended.
+                // emailAddressExists turns false if any selected row has no Email.
+                // invalidEmailAddressExists records any address that failed validation. The three
+                // flags together pick the prompt below.
+                bool hasEmailAddresses = false;
                 bool emailAddressExists = true;
                 bool invalidEmailAddressExists = false;
                 switch (tabQuickBooksLists.SelectedIndex)
@@ -938,15 +938,15 @@ namespace PluginLibrary.Ui
                                     if (customer.Email == null) emailAddressExists = false;
                                     else
                                     {
-                                        string tmpEmailAddress = customer.Email.GetValue();
+                                        string emailAddress = customer.Email.GetValue();
                                         // The address is passed by ref, and the value left in
-                                        // tmpEmailAddress after the call is the one appended.
-                                        if (EmailHelper.IsEmailAddressValid(ref tmpEmailAddress))
+                                        // emailAddress after the call is the one appended.
+                                        if (EmailHelper.IsEmailAddressValid(ref emailAddress))
                                         {
                                             // Addresses are joined with "; ". Example: "a@x",
                                             // "b@y" becomes "mailto:a@x; b@y".
-                                            getEmailAddresses.Append((countList1 ? string.Format("; {0}", tmpEmailAddress) : string.Format("{0}", tmpEmailAddress)));
-                                            countList1 = true;
+                                            emailAddresses.Append((hasEmailAddresses ? string.Format("; {0}", emailAddress) : string.Format("{0}", emailAddress)));
+                                            hasEmailAddresses = true;
                                         }
                                         else
                                         {
@@ -973,11 +973,11 @@ namespace PluginLibrary.Ui
                                     if (vendor.Email == null) emailAddressExists = false;
                                     else
                                     {
-                                        string tmpEmailAddress = vendor.Email.GetValue();
-                                        if (EmailHelper.IsEmailAddressValid(ref tmpEmailAddress))
+                                        string emailAddress = vendor.Email.GetValue();
+                                        if (EmailHelper.IsEmailAddressValid(ref emailAddress))
                                         {
-                                            getEmailAddresses.Append((countList1 ? string.Format("; {0}", tmpEmailAddress) : string.Format("{0}", tmpEmailAddress)));
-                                            countList1 = true;
+                                            emailAddresses.Append((hasEmailAddresses ? string.Format("; {0}", emailAddress) : string.Format("{0}", emailAddress)));
+                                            hasEmailAddresses = true;
                                         }
                                         else
                                         {
@@ -1004,11 +1004,11 @@ namespace PluginLibrary.Ui
                                     if (employee.Email == null) emailAddressExists = false;
                                     else
                                     {
-                                        string tmpEmailAddress = employee.Email.GetValue();
-                                        if (EmailHelper.IsEmailAddressValid(ref tmpEmailAddress))
+                                        string emailAddress = employee.Email.GetValue();
+                                        if (EmailHelper.IsEmailAddressValid(ref emailAddress))
                                         {
-                                            getEmailAddresses.Append((countList1 ? string.Format("; {0}", tmpEmailAddress) : string.Format("{0}", tmpEmailAddress)));
-                                            countList1 = true;
+                                            emailAddresses.Append((hasEmailAddresses ? string.Format("; {0}", emailAddress) : string.Format("{0}", emailAddress)));
+                                            hasEmailAddresses = true;
                                         }
                                         else
                                         {
@@ -1024,7 +1024,7 @@ namespace PluginLibrary.Ui
                 // With at least one valid address, the mail client opens at once when every row
                 // had a valid address. Otherwise the user is asked first. With no valid address
                 // nothing is launched and only a notice is shown.
-                if (countList1)
+                if (hasEmailAddresses)
                 {
                     if (emailAddressExists)
                     {
@@ -1035,7 +1035,7 @@ namespace PluginLibrary.Ui
                             {
                                 try
                                 {
-                                    System.Diagnostics.Process.Start(string.Format("mailto:{0}", getEmailAddresses.ToString()));
+                                    System.Diagnostics.Process.Start(string.Format("mailto:{0}", emailAddresses.ToString()));
                                 }
                                 catch (Exception error)
                                 {
@@ -1049,7 +1049,7 @@ namespace PluginLibrary.Ui
                         {
                             try
                             {
-                                System.Diagnostics.Process.Start(string.Format("mailto:{0}", getEmailAddresses.ToString()));
+                                System.Diagnostics.Process.Start(string.Format("mailto:{0}", emailAddresses.ToString()));
                             }
                             catch (Exception error)
                             {
@@ -1081,7 +1081,7 @@ namespace PluginLibrary.Ui
                             {
                                 try
                                 {
-                                    System.Diagnostics.Process.Start(string.Format("mailto:{0}", getEmailAddresses.ToString()));
+                                    System.Diagnostics.Process.Start(string.Format("mailto:{0}", emailAddresses.ToString()));
                                 }
                                 catch (Exception error)
                                 {
@@ -1110,7 +1110,7 @@ namespace PluginLibrary.Ui
                             {
                                 try
                                 {
-                                    System.Diagnostics.Process.Start(string.Format("mailto:{0}", getEmailAddresses.ToString()));
+                                    System.Diagnostics.Process.Start(string.Format("mailto:{0}", emailAddresses.ToString()));
                                 }
                                 catch (Exception error)
                                 {
@@ -1219,16 +1219,16 @@ namespace PluginLibrary.Ui
                 bool mapExists = true;
                 while (true)
                 {
-                    Ping updatePing = new Ping();
-                    PingReply updatePingReply = null;
+                    Ping mapPing = new Ping();
+                    PingReply mapPingReply = null;
 
                     try
                     {
-                        updatePingReply = updatePing.Send("mapandcallintegration.plugin-vendor.example", 5000);
+                        mapPingReply = mapPing.Send("mapandcallintegration.plugin-vendor.example", 5000);
                     }
                     catch { }
 
-                    if (updatePingReply != null && updatePingReply.Status == IPStatus.Success)
+                    if (mapPingReply != null && mapPingReply.Status == IPStatus.Success)
                     {
                         mapExists = true;
                         // The break leaves mapExists true, which the check below relies on to
@@ -1279,38 +1279,38 @@ namespace PluginLibrary.Ui
         private string GetListAddress(object list)
         {
             // for Customer
-            ICustomerRet customerList = list as ICustomerRet;
-            if (customerList != null)
+            ICustomerRet customer = list as ICustomerRet;
+            if (customer != null)
             {
                 // The builder is seeded with the literal, so that checking for "no part appended"
                 // is a plain string compare. Example: Addr1 "12 Main St" and City "Springfield"
                 // give "Address is empty.12 Main St Springfield ", and the Replace below turns
                 // that into "12 Main St Springfield " with the trailing space kept.
                 StringBuilder customerAddress = new StringBuilder("Address is empty.");
-                if (customerList.BillAddress != null)
+                if (customer.BillAddress != null)
                 {
                     // Only one street line is used. Addr2 wins when present and Addr1 is read only
                     // when Addr2 is null. Other address lines are never read.
-                    if (customerList.BillAddress.Addr2 != null)
+                    if (customer.BillAddress.Addr2 != null)
                     {
-                        customerAddress.Append(string.Format("{0} ", customerList.BillAddress.Addr2.GetValue()));
+                        customerAddress.Append(string.Format("{0} ", customer.BillAddress.Addr2.GetValue()));
                     }
-                    else if (customerList.BillAddress.Addr1 != null)
+                    else if (customer.BillAddress.Addr1 != null)
                     {
-                        customerAddress.Append(string.Format("{0} ", customerList.BillAddress.Addr1.GetValue()));
+                        customerAddress.Append(string.Format("{0} ", customer.BillAddress.Addr1.GetValue()));
                     }
 
-                    if (customerList.BillAddress.City != null)
+                    if (customer.BillAddress.City != null)
                     {
-                        customerAddress.Append(string.Format("{0} ", customerList.BillAddress.City.GetValue()));
+                        customerAddress.Append(string.Format("{0} ", customer.BillAddress.City.GetValue()));
                     }
-                    if (customerList.BillAddress.State != null)
+                    if (customer.BillAddress.State != null)
                     {
-                        customerAddress.Append(string.Format("{0} ", customerList.BillAddress.State.GetValue()));
+                        customerAddress.Append(string.Format("{0} ", customer.BillAddress.State.GetValue()));
                     }
-                    if (customerList.BillAddress.PostalCode != null)
+                    if (customer.BillAddress.PostalCode != null)
                     {
-                        customerAddress.Append(string.Format("{0} ", customerList.BillAddress.PostalCode.GetValue()));
+                        customerAddress.Append(string.Format("{0} ", customer.BillAddress.PostalCode.GetValue()));
                     }
                 }
                 if (customerAddress.ToString() != "Address is empty.")
@@ -1323,32 +1323,32 @@ namespace PluginLibrary.Ui
             }
 
             // for Vendor
-            IVendorRet vendorList = list as IVendorRet;
-            if (vendorList != null)
+            IVendorRet vendor = list as IVendorRet;
+            if (vendor != null)
             {
                 StringBuilder vendorAddress = new StringBuilder("Address is empty.");
-                if (vendorList.VendorAddress != null)
+                if (vendor.VendorAddress != null)
                 {
-                    if (vendorList.VendorAddress.Addr2 != null)
+                    if (vendor.VendorAddress.Addr2 != null)
                     {
-                        vendorAddress.Append(string.Format("{0} ", vendorList.VendorAddress.Addr2.GetValue()));
+                        vendorAddress.Append(string.Format("{0} ", vendor.VendorAddress.Addr2.GetValue()));
                     }
-                    else if (vendorList.VendorAddress.Addr1 != null)
+                    else if (vendor.VendorAddress.Addr1 != null)
                     {
-                        vendorAddress.Append(string.Format("{0} ", vendorList.VendorAddress.Addr1.GetValue()));
+                        vendorAddress.Append(string.Format("{0} ", vendor.VendorAddress.Addr1.GetValue()));
                     }
 
-                    if (vendorList.VendorAddress.City != null)
+                    if (vendor.VendorAddress.City != null)
                     {
-                        vendorAddress.Append(string.Format("{0} ", vendorList.VendorAddress.City.GetValue()));
+                        vendorAddress.Append(string.Format("{0} ", vendor.VendorAddress.City.GetValue()));
                     }
-                    if (vendorList.VendorAddress.State != null)
+                    if (vendor.VendorAddress.State != null)
                     {
-                        vendorAddress.Append(string.Format("{0} ", vendorList.VendorAddress.State.GetValue()));
+                        vendorAddress.Append(string.Format("{0} ", vendor.VendorAddress.State.GetValue()));
                     }
-                    if (vendorList.VendorAddress.PostalCode != null)
+                    if (vendor.VendorAddress.PostalCode != null)
                     {
-                        vendorAddress.Append(string.Format("{0} ", vendorList.VendorAddress.PostalCode.GetValue()));
+                        vendorAddress.Append(string.Format("{0} ", vendor.VendorAddress.PostalCode.GetValue()));
                     }
                 }
                 if (vendorAddress.ToString() != "Address is empty.")
@@ -1358,32 +1358,32 @@ namespace PluginLibrary.Ui
             }
 
             // for Employee
-            IEmployeeRet employeeList = list as IEmployeeRet;
-            if (employeeList != null)
+            IEmployeeRet employee = list as IEmployeeRet;
+            if (employee != null)
             {
                 StringBuilder employeeAddress = new StringBuilder("Address is empty.");
-                if (employeeList.EmployeeAddress != null)
+                if (employee.EmployeeAddress != null)
                 {
-                    if (employeeList.EmployeeAddress.Addr2 != null)
+                    if (employee.EmployeeAddress.Addr2 != null)
                     {
-                        employeeAddress.Append(string.Format("{0} ", employeeList.EmployeeAddress.Addr2.GetValue()));
+                        employeeAddress.Append(string.Format("{0} ", employee.EmployeeAddress.Addr2.GetValue()));
                     }
-                    else if (employeeList.EmployeeAddress.Addr1 != null)
+                    else if (employee.EmployeeAddress.Addr1 != null)
                     {
-                        employeeAddress.Append(string.Format("{0} ", employeeList.EmployeeAddress.Addr1.GetValue()));
+                        employeeAddress.Append(string.Format("{0} ", employee.EmployeeAddress.Addr1.GetValue()));
                     }
 
-                    if (employeeList.EmployeeAddress.City != null)
+                    if (employee.EmployeeAddress.City != null)
                     {
-                        employeeAddress.Append(string.Format("{0} ", employeeList.EmployeeAddress.City.GetValue()));
+                        employeeAddress.Append(string.Format("{0} ", employee.EmployeeAddress.City.GetValue()));
                     }
-                    if (employeeList.EmployeeAddress.State != null)
+                    if (employee.EmployeeAddress.State != null)
                     {
-                        employeeAddress.Append(string.Format("{0} ", employeeList.EmployeeAddress.State.GetValue()));
+                        employeeAddress.Append(string.Format("{0} ", employee.EmployeeAddress.State.GetValue()));
                     }
-                    if (employeeList.EmployeeAddress.PostalCode != null)
+                    if (employee.EmployeeAddress.PostalCode != null)
                     {
-                        employeeAddress.Append(string.Format("{0} ", employeeList.EmployeeAddress.PostalCode.GetValue()));
+                        employeeAddress.Append(string.Format("{0} ", employee.EmployeeAddress.PostalCode.GetValue()));
                     }
                 }
                 if (employeeAddress.ToString() != "Address is empty.")
@@ -1477,24 +1477,24 @@ namespace PluginLibrary.Ui
                             // Sublevel 2 adds 10 spaces before the name.
                             if (customer.Sublevel.GetValue() > 0)
                             {
-                                string tmp = "";
+                                string indent = "";
                                 for (int i = 0; i < customer.Sublevel.GetValue(); i++)
                                 {
-                                    tmp += "     ";
+                                    indent += "     ";
                                 }
-                                item.SubItems.Add(string.Format("{0}{1}", tmp, customer.Name.GetValue()));
+                                item.SubItems.Add(string.Format("{0}{1}", indent, customer.Name.GetValue()));
                             }
                             else item.SubItems.Add(customer.Name.GetValue());
                             break;
                         case 1:
                             if (customer.Sublevel.GetValue() > 0)
                             {
-                                string tmp = "";
+                                string indent = "";
                                 for (int i = 0; i < customer.Sublevel.GetValue(); i++)
                                 {
-                                    tmp += "     ";
+                                    indent += "     ";
                                 }
-                                item = lvwCustomers.Items.Add(string.Format("{0}{1}", tmp, customer.Name.GetValue()));
+                                item = lvwCustomers.Items.Add(string.Format("{0}{1}", indent, customer.Name.GetValue()));
                             }
                             else item = lvwCustomers.Items.Add(customer.Name.GetValue());
                             break;
@@ -1513,12 +1513,12 @@ namespace PluginLibrary.Ui
                                 }
                                 if (customer.Sublevel.GetValue() > 0)
                                 {
-                                    string tmp = "";
+                                    string indent = "";
                                     for (int i = 0; i < customer.Sublevel.GetValue(); i++)
                                     {
-                                        tmp += "     ";
+                                        indent += "     ";
                                     }
-                                    item.SubItems.Add(string.Format("{0}{1}", tmp, customer.Name.GetValue()));
+                                    item.SubItems.Add(string.Format("{0}{1}", indent, customer.Name.GetValue()));
                                 }
                                 else item.SubItems.Add(customer.Name.GetValue());
                             }

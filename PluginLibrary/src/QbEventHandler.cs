@@ -69,16 +69,16 @@ namespace PluginLibrary
                 // Chooses online or local help. A failed, timed-out (5 s) or throwing ping falls
                 // back to the help file next to the program.
                 bool connect = false;
-                Ping updatePing = new Ping();
-                PingReply updatePingReply = null;
+                Ping helpPing = new Ping();
+                PingReply helpPingReply = null;
 
                 try
                 {
-                    updatePingReply = updatePing.Send("www.plugin-vendor.example", 5000);
+                    helpPingReply = helpPing.Send("www.plugin-vendor.example", 5000);
                 }
                 catch { }
 
-                if (updatePingReply != null && updatePingReply.Status == IPStatus.Success)
+                if (helpPingReply != null && helpPingReply.Status == IPStatus.Success)
                 {
                     connect = true;
                 }
@@ -106,9 +106,9 @@ namespace PluginLibrary
                     {
                         System.Diagnostics.Process.Start("iexplore", helpPath);
                     }
-                    catch (Exception error1)
+                    catch (Exception iexploreError)
                     {
-                        Log.Add("#", error1);
+                        Log.Add("#", iexploreError);
                     }
                 }
             }
