@@ -22,7 +22,7 @@ namespace TorraLix.Qb
             this.txnModReq = QbCommunication.CreateMsgSetRequest();
             this.txnQueryReq = QbCommunication.CreateMsgSetRequest();
 
-            // Refrection performances indexes.
+            // The reflection lookups are done once here, for performance.
 
             //
             // txnAddMethodInfo, txnModMethodInfo and txnQueryMethodInfo
@@ -356,12 +356,12 @@ namespace TorraLix.Qb
                     // at the return structure). However, the generated cast will be ignored by using the (QbTxnRetList) preceding
                     // constructor. Anyway, the wronlgy generated cast will grant a good API operation from a compilation perspective.
                     // To proceed appropriately, you must verify the type of the requestList.GetAt(0).Detail prior casting it.
-                    QbTxnRetList tmpQbRetList = (QbTxnRetList)qbResponse.ResponseList.GetAt(0).Detail;
-                    if (tmpQbRetList != null)
+                    QbTxnRetList txnRetList = (QbTxnRetList)qbResponse.ResponseList.GetAt(0).Detail;
+                    if (txnRetList != null)
                     {
-                        for (int i = 0; i < (int)this.txnRetListCountMethodInfo.Invoke(tmpQbRetList, null); i++)
+                        for (int i = 0; i < (int)this.txnRetListCountMethodInfo.Invoke(txnRetList, null); i++)
                         {
-                            QbTxnRet txnRet = (QbTxnRet)this.txnRetListGetAtMethodInfo.Invoke(tmpQbRetList, new object[] { i });
+                            QbTxnRet txnRet = (QbTxnRet)this.txnRetListGetAtMethodInfo.Invoke(txnRetList, new object[] { i });
                             IQBIDType txnId = (IQBIDType)this.txnTxnIdMethodInfo.Invoke(txnRet, null);
                             this.txns[txnId.GetValue()] = txnRet;
                         }

@@ -378,7 +378,7 @@ namespace TorraLix.Ui
                 string hour = hours < 10 ? string.Format("0{0}", hours.ToString()) : hours.ToString();
                 string minute = minutes < 10 ? string.Format("0{0}", minutes.ToString()) : minutes.ToString();
                 string second = secs < 10 ? string.Format("0{0}", secs.ToString()) : secs.ToString();
-                lblEstimatedTimeLeftTime.Text = string.Format("{0}:{1}:{2}", hour.ToString(), minute.ToString(), second.ToString());
+                lblEstimatedTimeLeftTime.Text = string.Format("{0}:{1}:{2}", hour, minute, second);
             }
             else
                 lblEstimatedTimeLeftTime.Text = "00:00:00";
@@ -394,7 +394,7 @@ namespace TorraLix.Ui
                 string hour = hours < 10 ? string.Format("0{0}", hours.ToString()) : hours.ToString();
                 string minute = minutes < 10 ? string.Format("0{0}", minutes.ToString()) : minutes.ToString();
                 string second = secs < 10 ? string.Format("0{0}", secs.ToString()) : secs.ToString();
-                lblEllapsedTimeTime.Text = string.Format("{0}:{1}:{2}", hour.ToString(), minute.ToString(), second.ToString());
+                lblEllapsedTimeTime.Text = string.Format("{0}:{1}:{2}", hour, minute, second);
             }
             else
                 lblEllapsedTimeTime.Text = "00:00:00";
